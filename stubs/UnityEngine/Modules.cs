@@ -71,7 +71,7 @@ namespace UnityEngine
 	{
 		internal static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
 
-		static List<Collider> colliders() { return Engine.all().SelectMany(g => g.components).OfType<Collider>().Where(c => c.enabled).ToList(); }
+		static List<Collider> colliders() { return Engine.all().OfType<Collider>().Where(c => c.enabled).ToList(); }
 
 		// The nearest enabled collider that the ray meets.
 		public static bool Raycast(Ray ray, out RaycastHit hit)

@@ -30,7 +30,7 @@ namespace UnityEngine
 
 		public static T FindObjectOfType<T>()
 		{
-			return Engine.all().SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+			return Engine.all().OfType<T>().FirstOrDefault();
 		}
 	}
 
@@ -136,12 +136,13 @@ namespace UnityEngine
 			time = 0;
 		}
 
-		internal static IEnumerable<GameObject> all() { return roots.ToList().SelectMany(root => root.tree()); }
+		// The components of the live objects.
+		internal static IEnumerable<Component> all() { return roots.ToList().SelectMany(root => root.tree()).SelectMany(g => g.components); }
 
 		// One frame: Start, FixedUpdate, the contacts, Update, LateUpdate, OnGUI for the input events and again to paint, then the due Destroys.
 		public static void Frame()
 		{
-			List<MonoBehaviour> live = all().SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
+			List<MonoBehaviour> live = all().OfType<MonoBehaviour>().ToList();
 			foreach (MonoBehaviour behaviour in live.Where(b => b.enabled && !b.started))
 			{
 				behaviour.started = true;
