@@ -18,6 +18,9 @@ public class Player : MonoBehaviour {
 	// Update is called once per frame
 	void Update () 
 	{
+		// a click on Zurück or Speichern (y from below) is not for the sea
+		if ((playerState>=2 && playerState<=5 && new Rect(Screen.width-208,16,192,32).Contains(Input.mousePosition)) || new Rect(16,Screen.height-48,192,32).Contains(Input.mousePosition))
+			return;
 		switch (playerState)
 		{
 		case 2:

@@ -52,13 +52,13 @@ public class JobTests
 	public void TurnPassesAfterMovesPerRoundAndRoundsGoOn()
 	{
 		play(newGame("Anna 0 0", "Berta 0 -4"));
-		string[] screens = play("press Bewegen\npress Zurück\npress Bewegen\nclick 0 0\nclick 5 0\npress Bewegen\nclick 0 0\nclick 5 0\n"
+		string[] screens = play("press Bewegen\npress Zurück\npress Bewegen\nclick 0 0\nclick -28.8 26.8\nclick 28.8 -26.8\npress Bewegen\nclick 0 0\nclick 5 0\npress Bewegen\nclick 0 0\nclick 5 0\n"
 			+ "press Bewegen\nclick 0 -4\nclick -5 -4\npress Bewegen\nclick 0 -4\nclick -5 -4");
 		Assert.Contains("Mannschaft 1: Schiff auswählen\n[Zurück]", screens[0]);
 		Assert.StartsWith("press Zurück\nMannschaft 1:\n[Bewegen]", screens[1]);
-		Assert.Contains("Mannschaft 1:\n[Bewegen]", screens[4]);
-		Assert.Contains("Mannschaft 2:\n[Bewegen]", screens[7]);
-		Assert.Contains("Mannschaft 1:\n[Bewegen]", screens[13]);
+		Assert.Contains("Mannschaft 1:\n[Bewegen]", screens[8]);
+		Assert.Contains("Mannschaft 2:\n[Bewegen]", screens[11]);
+		Assert.Contains("Mannschaft 1:\n[Bewegen]", screens[17]);
 		Assert.Equal(2, manager.roundCounter);
 	}
 
@@ -85,8 +85,8 @@ public class JobTests
 	public void AttacksHitWithinTheirRangeOnly()
 	{
 		prefab.hasFixedCanon = true;
-		play(newGame("Anna 0 0", "Berta 0 -4", "Cora 0 -20"));
-		string[] screens = play("press Angreifen\nclick 0 0\nclick 0 -20\nclick 0 -4\npress Angreifen\nclick 0 0\nclick 0 -4");
+		play(newGame("Anna 0 0", "Berta 0 -4", "Cora 12 -20"));
+		string[] screens = play("press Angreifen\nclick 0 0\nclick 12 -20\nclick 0 -4\npress Angreifen\nclick 0 0\nclick 0 -4");
 		Assert.Contains("Mannschaft 1: Ziel auswählen", screens[2]);
 		Assert.Equal(30, health(screens[2], "Cora"));
 		Assert.Equal(15, health(screens[3], "Berta"));

@@ -171,7 +171,7 @@ namespace UnityEngine
 		public static bool Button(Rect position, string text)
 		{
 			show("[" + text + "]");
-			return text == pressed;
+			return text == pressed || Input.clicked && position.Contains(new Vector3(Input.mousePosition.x, Screen.height - Input.mousePosition.y, 0));
 		}
 
 		public static string TextField(Rect position, string text)
