@@ -95,8 +95,8 @@ public class Ship : MonoBehaviour {
 		{
 		GUI.skin = owner.manager.customGUI;
 		Vector3 shipLabelPos = Camera.main.WorldToScreenPoint(transform.position);
-		GUI.Label(new Rect(shipLabelPos.x-96,Screen.height-Camera.main.WorldToScreenPoint(transform.position).y-24,192,32),designation);
-		GUI.Label(new Rect(shipLabelPos.x-64,Screen.height-Camera.main.WorldToScreenPoint(transform.position).y,128,32),health+" von "+maxHealth);
+		GUI.Label(new Rect(shipLabelPos.x-96,Screen.height-shipLabelPos.y-24,192,32),designation);
+		GUI.Label(new Rect(shipLabelPos.x-64,Screen.height-shipLabelPos.y,128,32),health+" von "+maxHealth);
 		}
 	}
 	
